@@ -1,0 +1,1 @@
+public enum FirePlayer { UserPlayer, RobberPlayer }
