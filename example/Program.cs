@@ -89,7 +89,7 @@ public static class Program
 		return float.Parse(text, CultureInfo.InvariantCulture);
 	}
 
-	static T Find<T>()
+	public static T Find<T>()
 	{
 		return Engine.scene.Where(o => o.activeSelf).Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
 	}
