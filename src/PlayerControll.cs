@@ -45,7 +45,7 @@ public class PlayerControll : MonoBehaviour {
 
 
 
-		// Exact boundaries such as 45, 135 or 180 degrees match no branch, so nothing moves there.
+		// Exact boundaries such as 45 or 135 degrees match no branch, so nothing moves there.
 		if(angle >-45 && angle <45 && forceJoy >  0.8f)
 		{
 			UpOperation();
@@ -58,7 +58,7 @@ public class PlayerControll : MonoBehaviour {
 		{
 			LeftOperation();
 		}
-		else if(angle < -135 && angle >-180 && forceJoy> 0.8f || angle> 135 && angle < 180 && forceJoy > 0.8f)
+		else if(angle < -135 && angle >-180 && forceJoy> 0.8f || angle> 135 && angle <= 180 && forceJoy > 0.8f)
 		{
 			DownOperation();
 		}
