@@ -42,7 +42,7 @@ public static class Program
 		case "click":
 			var script = Engine.scene.Where(o => o.activeSelf).SelectMany(o => o.GetComponents<MonoBehaviour>())
 				.FirstOrDefault(b => b.GetType().GetMethod(argument, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly, Type.EmptyTypes) != null);
-			script?.GetType().GetMethod(argument, Type.EmptyTypes).Invoke(script, null);
+			script?.gameObject.SendMessage(argument, null, SendMessageOptions.DontRequireReceiver);
 			break;
 		case "touch":
 		case "untouch":
@@ -53,8 +53,8 @@ public static class Program
 			player?.SendMessage(words[0] == "enter" ? "OnTriggerStay" : "OnTriggerExit", Tagged(argument)?.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
 			break;
 		case "stick":
-			Find<JoystickCircle>().outputAngleRad = Number(argument) * Mathf.Deg2Rad;
-			Find<JoystickCircle>().outputForce = Number(words[2]);
+			Find<JoystickCircle>()?.outputAngleRad = Number(argument) * Mathf.Deg2Rad;
+			Find<JoystickCircle>()?.outputForce = Number(words[2]);
 			break;
 		case "fire":
 			Find<IPointerDownHandler>()?.OnPointerDown(new PointerEventData());
@@ -110,6 +110,11 @@ public static class Program
 		Console.WriteLine("scene {0}, Level {1}, LevelUnlock {2}, CarrerMode {3}, timeScale {4}, audio paused {5}", Application.loadedLevelName,
 			Preferences.Instance.Level, Preferences.Instance.LevelUnlock, Preferences.Instance.CarrerMode, Time.timeScale, AudioListener.pause);
 		Console.WriteLine("active: " + string.Join(", ", Engine.scene.Where(o => o.activeSelf).Select(o => o.name)));
+		var camera = Find<SmoothFollow>();
+		foreach (var mover in new Behaviour[] { Find<ControllsShift>(), Find<CarUserControl>() }.Where(c => c != null))
+			Console.WriteLine("{0} at {1}, facing {2}, enabled {3}", mover.gameObject.name, mover.transform.position, mover.transform.TransformDirection(new Vector3(0, 0, 1)), mover.enabled);
+		if (camera != null)
+			Console.WriteLine("camera on {0}, distance {1}, height {2}", camera.target.gameObject.name, camera.distance, camera.height);
 		if (win != null)
 			Console.WriteLine("win text: " + win.text);
 	}
@@ -209,14 +214,14 @@ public static class Program
 		game.winText = game.winTextPanel.AddComponent<Text>();
 		game.BombInHand = Make("BombInHand");
 		game.Bomb = Make("Bomb", active: false);
-		game.BombButton = Make("BombButton");
+		game.BombButton = Make("BombButton", active: false);
 		game.BombInCar = Make("BombInCar", active: false);
 		game.BlostPrefab = Make("Blost", active: false);
 		game.fireParticle1 = Make("fireParticle1");
 		game.fireParticle2 = Make("fireParticle2");
 		game.fireParticle3 = Make("fireParticle3");
 		game.fireParticle4 = Make("fireParticle4");
-		game.weaponButton = Make("weaponButton");
+		game.weaponButton = Make("weaponButton", active: false);
 		game.helpButton = Make("helpButton");
 	}
 

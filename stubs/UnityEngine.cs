@@ -95,7 +95,7 @@ namespace UnityEngine
 				var method = behaviour.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
 				if (method == null)
 					continue;
-				method.Invoke(behaviour, method.GetParameters().Length == 1 ? new[] { value } : null);
+				Engine.Invoke(method, behaviour, method.GetParameters().Length == 1 ? new[] { value } : null);
 				received = true;
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
@@ -135,7 +135,7 @@ namespace UnityEngine
 
 		internal void Call(string methodName)
 		{
-			GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, Type.EmptyTypes)?.Invoke(this, null);
+			Engine.Invoke(GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, Type.EmptyTypes), this, null);
 		}
 
 		public Coroutine StartCoroutine(IEnumerator routine)
@@ -367,6 +367,19 @@ namespace UnityEngine
 		static MonoBehaviour[] Running()
 		{
 			return objects.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToArray();
+		}
+
+		// As in Unity, an exception in a script is logged and the frame goes on.
+		internal static void Invoke(MethodInfo method, object target, object[] arguments)
+		{
+			try
+			{
+				method?.Invoke(target, arguments);
+			}
+			catch (TargetInvocationException e)
+			{
+				Debug.Log(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+			}
 		}
 
 		internal static void Step(Coroutine coroutine)

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityStandardAssets.Vehicles.Car;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -47,6 +48,12 @@ public class GameTests
 		Assert.All(new[] { "exitDial", "rateUsDial", "loading" }, name => Assert.Null(GameObject.Find(name)));
 		Assert.Contains("banner for placement 0", log);
 		Assert.Contains("interstitial for placement 0", log);
+	}
+
+	string Game(params string[] commands)
+	{
+		Open("click Play", "wait 0.1");
+		return Run(commands);
 	}
 
 	static int Count(string text, string part)
@@ -129,5 +136,116 @@ public class GameTests
 		rtb.LoadAdNetworkFromAPI(2, 9, RequestedAdType.RewardedVideo, false, true);
 		Assert.Equal(2, Count(Run("show"), "placement 2, InterstitialAd"));
 		Assert.Equal(9, ConsoliAds.Instance.scenes[2].sceneID);
+	}
+
+	[Fact]
+	public void LevelStartsWithItsOwnWeaponsAndTheRestHidden()
+	{
+		Open();
+		Time.timeScale = 0;
+		AudioListener.pause = true;
+		Run("click Play", "wait 0.1");
+		Assert.All(new[] { "weaponButton", "BombInHand", "BombButton", "fireButton", "helpButton", "fireParticle1", "fireParticle4", "winTextPanel",
+			"missionBoard", "LevelCompleteDial", "GameOverDial", "pausedDial", "controllChangeButton" }, name => Assert.Null(GameObject.Find(name)));
+		Assert.False(Program.Find<CarUserControl>().enabled);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(AudioListener.pause);
+		Run("click OnNextLevel", "wait 0.1");
+		Assert.NotNull(GameObject.Find("weaponButton"));
+		Assert.NotNull(GameObject.Find("fireButton"));
+		Run("click OnNextLevel", "wait 0.1");
+		Assert.NotNull(GameObject.Find("BombInHand"));
+	}
+
+	[Fact]
+	public void JoystickWalksForwardBackAndSidewaysPastItsDeadZone()
+	{
+		Game("stick 0 0.8", "wait 1");
+		var player = Program.Find<PlayerControll>().transform;
+		Assert.Equal(0f, player.position.magnitude);
+		Run("stick 0 1", "wait 1", "stick 0 0");
+		Assert.Equal(3.1f, player.position.z, 0.01f);
+		Assert.True(player.GetComponent<Animator>().GetBool("Walking"));
+		Run("stick 180 1", "wait 1", "stick 0 0");
+		Assert.Equal(1.55f, player.position.z, 0.01f);
+		Run("stick 90 1", "wait 1");
+		Assert.InRange(player.position.x, 2f, 3f);
+		Assert.InRange(player.position.z, 2.5f, 3f);
+		Assert.InRange(player.TransformDirection(new Vector3(0, 0, 1)).x, 0.1f, 0.9f);
+	}
+
+	[Fact]
+	public void FoundCarIsTakenAndRemovedThePlayerCarIsDrivenWhereItStands()
+	{
+		Game("touch inCar", "untouch inCar");
+		Assert.Null(GameObject.Find("controllChangeButton"));
+		var game = Program.Find<GameManager>();
+		var camera = Program.Find<SmoothFollow>();
+		var found = GameObject.FindGameObjectsWithTag("inCar")[0].transform;
+		Run("touch inCar");
+		Assert.NotNull(GameObject.Find("controllChangeButton"));
+		Run("click PlayerActiveDeactive");
+		Assert.Equal(found.position, game.playerCar.transform.position);
+		Assert.Equal(found.rotation, game.playerCar.transform.rotation);
+		Assert.Empty(GameObject.FindGameObjectsWithTag("inCar"));
+		Assert.False(game.player.activeSelf);
+		Assert.Equal((game.playerCarCamTarget, 8f, 1.5f), (camera.target, camera.distance, camera.height));
+		Assert.True(game.playerCar.GetComponent<CarUserControl>().enabled);
+		game.player.transform.position = new Vector3(7, 0, 7);
+		game.player.GetComponent<SkinnedMeshRenderer>().enabled = false;
+		game.player.GetComponent<CapsuleCollider>().enabled = false;
+		game.player.GetComponent<Rigidbody>().isKinematic = true;
+		Run("click PlayerActiveDeactive");
+		Assert.True(game.player.activeSelf && game.player.GetComponent<SkinnedMeshRenderer>().enabled && game.player.GetComponent<CapsuleCollider>().enabled);
+		Assert.False(game.player.GetComponent<Rigidbody>().isKinematic);
+		Assert.Equal(game.playerPosition.position, game.player.transform.position);
+		Assert.Equal((game.playerCamTarget, 1.5f, 0.3f), (camera.target, camera.distance, camera.height));
+		Assert.False(game.playerCar.GetComponent<CarUserControl>().enabled);
+		Run("touch Player", "click PlayerActiveDeactive");
+		Assert.Equal(found.position, game.playerCar.transform.position);
+		Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Player"));
+		Assert.False(game.player.activeSelf);
+		Assert.True(game.playerCar.GetComponent<CarUserControl>().enabled);
+	}
+
+	[Fact]
+	public void MissionModeShowsBoardLevelAndRobberThenFreezesUntilBack()
+	{
+		string log = Game("click MissionButton");
+		var levels = Program.Find<LevelManager>();
+		Assert.Equal(1, Preferences.Instance.CarrerMode);
+		Assert.Equal(2, Count(log, "interstitial for placement 1"));
+		Assert.True(levels.enabled && levels.GetComponent<LevelSelection>().enabled);
+		Assert.All(new[] { "missionBoard", "helpButton", "Level1" }, name => Assert.NotNull(GameObject.Find(name)));
+		Assert.Contains(levels.spownRobber, spawn => spawn.position.Equals(levels.RobberCar.position));
+		Run("wait 2");
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(AudioListener.pause);
+		Run("click Back", "click showStory");
+		Assert.Null(GameObject.Find("missionBoard"));
+		Assert.Equal(1f, Time.timeScale);
+		Assert.NotNull(GameObject.Find("storyBoard1"));
+		Run("wait 4");
+		Assert.Null(GameObject.Find("storyBoard1"));
+		Preferences.Instance.Level = 5;
+		Run("click OnGameReplay", "wait 0.1");
+		Assert.NotNull(GameObject.Find("Level4"));
+	}
+
+	[Fact]
+	public void RobberCountsOnlyAfterTheRobberCarAndOnlyOnAMission()
+	{
+		Game("touch RobberCar", "touch Robber", "wait 4");
+		Assert.Null(GameObject.Find("winTextPanel"));
+		Assert.Null(GameObject.Find("LevelCompleteDial"));
+		string log = Game("click MissionButton", "wait 2", "click Back", "touch Robber");
+		Assert.Contains("You Must Find Such Type Of Car", log);
+		Assert.Null(GameObject.Find("winTextPanel"));
+		log = Run("touch RobberCar", "touch Robber");
+		Assert.Contains("You Earned 100 Dollars", log);
+		Assert.Equal("CongRatulation. ! And... Thanks For Doing This", Program.Find<UnityEngine.UI.Text>().text);
+		Run("wait 3");
+		Assert.NotNull(GameObject.Find("LevelCompleteDial"));
+		Assert.Equal(2, Preferences.Instance.LevelUnlock);
 	}
 }
