@@ -248,4 +248,97 @@ public class GameTests
 		Assert.NotNull(GameObject.Find("LevelCompleteDial"));
 		Assert.Equal(2, Preferences.Instance.LevelUnlock);
 	}
+
+	static GameObject[] Named(string name)
+	{
+		return Engine.scene.Where(o => o.name == name).ToArray();
+	}
+
+	[Fact]
+	public void EachPressFiresOneBulletAndTwoHitsKillASoldierUntilLevelTwoIsWon()
+	{
+		Game("click OnNextLevel", "wait 0.1", "click MissionButton", "wait 2", "click Back", "fire", "wait 0.6");
+		var bullet = Assert.Single(Named("Bullet(Clone)"));
+		Assert.Equal(20f, bullet.GetComponent<Rigidbody>().velocity.z);
+		Assert.NotEmpty(Named("RobberBullet(Clone)"));
+		var soldier = Named("Soldier1")[0].GetComponent<SoldierBahaviour>();
+		string log = Run("hit Soldier", "release");
+		Assert.Contains("Arrow Hitted\nDamage", log);
+		Assert.Equal(20, soldier.health);
+		Assert.True(soldier.anim.IsPlaying("gethit"));
+		Run("fire", "wait 0.6", "hit Soldier", "release");
+		Assert.True(soldier.anim.IsPlaying("dead"));
+		Assert.False(soldier.GetComponent<CapsuleCollider>().enabled);
+		Run("fire", "wait 0.6", "hit Soldier", "release", "fire", "wait 0.6", "hit Soldier", "wait 2.5");
+		Assert.Null(GameObject.Find("Soldier1"));
+		Assert.Null(GameObject.Find("winTextPanel"));
+		Run("wait 0.6");
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Soldier"));
+		Assert.Equal("CongRatulation. ! You Have SucuccesFully Complete The Mission.", Program.Find<UnityEngine.UI.Text>().text);
+		Run("wait 3");
+		Assert.NotNull(GameObject.Find("LevelCompleteDial"));
+	}
+
+	[Fact]
+	public void BombBlastCompletesTheLevelOnlyIfThePlayerLeftTheSaveZone()
+	{
+		Game("click OnNextLevel", "wait 0.1", "click OnNextLevel", "wait 0.1", "enter bomb", "click BombPlace");
+		Assert.Null(GameObject.Find("Bomb"));
+		string log = Run("click MissionButton", "wait 2", "click Back", "enter bomb", "click BombPlace", "enter save", "leave save", "leave bomb");
+		Assert.Contains("In Bomb", log);
+		Assert.Null(GameObject.Find("BombInHand"));
+		Assert.Null(GameObject.Find("BombButton"));
+		Assert.All(new[] { "Bomb", "BombInCar" }, name => Assert.NotNull(GameObject.Find(name)));
+		Run("wait 5");
+		Assert.All(new[] { "Blost", "fireParticle1", "fireParticle2", "fireParticle3", "fireParticle4" }, name => Assert.NotNull(GameObject.Find(name)));
+		Run("wait 3");
+		Assert.NotNull(GameObject.Find("LevelCompleteDial"));
+		Run("click OnGameReplay", "wait 0.1", "enter bomb", "click BombPlace", "wait 10.1");
+		Assert.NotNull(GameObject.Find("GameOverDial"));
+		Assert.Null(GameObject.Find("LevelCompleteDial"));
+	}
+
+	[Fact]
+	public void PauseResumeGameOverAndReplay()
+	{
+		Game("click OnGamePause");
+		Assert.NotNull(GameObject.Find("pausedDial"));
+		Run("wait 1");
+		Assert.Equal((0f, true), (Time.timeScale, AudioListener.pause));
+		Run("click OnGameResume");
+		Assert.Null(GameObject.Find("pausedDial"));
+		Assert.Equal((1f, false), (Time.timeScale, AudioListener.pause));
+		Run("click OnGamePause", "click OnGameResume", "wait 1.5");
+		Assert.Equal(1f, Time.timeScale);
+		Run("click OnGameOver");
+		Assert.NotNull(GameObject.Find("GameOverDial"));
+		Run("wait 1");
+		Assert.Equal(0f, Time.timeScale);
+		Run("click OnGameReplay", "wait 0.1");
+		Assert.Null(GameObject.Find("GameOverDial"));
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void LevelCompleteUnlocksOnlyFromTheHighestLevelUpToFour()
+	{
+		Game("click OnLevelComplete", "wait 1");
+		Assert.NotNull(GameObject.Find("LevelCompleteDial"));
+		Assert.Equal(2, Preferences.Instance.LevelUnlock);
+		Assert.Equal(1f, Time.timeScale);
+		Run("wait 1");
+		Assert.Equal(0f, Time.timeScale);
+		Run("click OnGameReplay", "wait 0.1", "click OnLevelComplete");
+		Assert.Equal(2, Preferences.Instance.LevelUnlock);
+		Assert.NotNull(GameObject.Find("nxtBtn"));
+		Run("click OnNextLevel", "wait 0.1", "click OnNextLevel", "wait 0.1", "click OnNextLevel", "wait 0.1");
+		Assert.Equal(4, Preferences.Instance.Level);
+		Preferences.Instance.LevelUnlock = 4;
+		Run("click OnLevelComplete");
+		Assert.Equal(4, Preferences.Instance.LevelUnlock);
+		Assert.Null(GameObject.Find("nxtBtn"));
+		Run("click MainMenu", "wait 0.1");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Equal((1, 0, 4), (Preferences.Instance.Level, Preferences.Instance.CarrerMode, Preferences.Instance.LevelUnlock));
+	}
 }
