@@ -63,7 +63,7 @@ public static class Program
 			Find<IPointerUpHandler>()?.OnPointerUp(new PointerEventData());
 			break;
 		case "hit":
-			var target = GameObject.FindGameObjectsWithTag(argument).FirstOrDefault(o => o.GetComponent<Collider>().enabled);
+			var target = GameObject.FindGameObjectsWithTag(argument).FirstOrDefault(o => o.GetComponent<Collider>()?.enabled == true);
 			Engine.scene.LastOrDefault(o => o.name == "Bullet(Clone)")?.SendMessage("OnCollisionEnter", new Collision { gameObject = target }, SendMessageOptions.DontRequireReceiver);
 			break;
 		case "key":
@@ -110,9 +110,9 @@ public static class Program
 		Console.WriteLine("scene {0}, Level {1}, LevelUnlock {2}, CarrerMode {3}, timeScale {4}, audio paused {5}", Application.loadedLevelName,
 			Preferences.Instance.Level, Preferences.Instance.LevelUnlock, Preferences.Instance.CarrerMode, Time.timeScale, AudioListener.pause);
 		Console.WriteLine("active: " + string.Join(", ", Engine.scene.Where(o => o.activeSelf).Select(o => o.name)));
-		var camera = Find<SmoothFollow>();
 		foreach (var mover in new Behaviour[] { Find<ControllsShift>(), Find<CarUserControl>() }.Where(c => c != null))
 			Console.WriteLine("{0} at {1}, facing {2}, enabled {3}", mover.gameObject.name, mover.transform.position, mover.transform.TransformDirection(new Vector3(0, 0, 1)), mover.enabled);
+		var camera = Find<SmoothFollow>();
 		if (camera != null)
 			Console.WriteLine("camera on {0}, distance {1}, height {2}", camera.target.gameObject.name, camera.distance, camera.height);
 		if (win != null)
