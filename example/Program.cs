@@ -46,7 +46,7 @@ public static class Program
 			break;
 		case "touch":
 		case "untouch":
-			player?.SendMessage(words[0] == "touch" ? "OnCollisionEnter" : "OnCollisionExit", Contact(argument), SendMessageOptions.DontRequireReceiver);
+			player?.SendMessage(words[0] == "touch" ? "OnCollisionEnter" : "OnCollisionExit", new Collision { gameObject = Tagged(argument) }, SendMessageOptions.DontRequireReceiver);
 			break;
 		case "enter":
 		case "leave":
@@ -97,11 +97,6 @@ public static class Program
 	static GameObject Tagged(string tag)
 	{
 		return GameObject.FindGameObjectsWithTag(tag).FirstOrDefault();
-	}
-
-	static Collision Contact(string tag)
-	{
-		return new Collision { gameObject = Tagged(tag) };
 	}
 
 	static void Show()

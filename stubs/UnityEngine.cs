@@ -206,7 +206,7 @@ namespace UnityEngine
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
-		public float magnitude { get { return Mathf.Sqrt(x * x + y * y + z * z); } }
+		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
@@ -263,7 +263,6 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float Deg2Rad = (float)(Math.PI / 180), Rad2Deg = (float)(180 / Math.PI);
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 	}
 
 	public static class Time
@@ -344,8 +343,7 @@ namespace UnityEngine
 				if (behaviour.started)
 					behaviour.Call("Update");
 			foreach (var coroutine in coroutines.ToArray())
-				if (coroutines.Contains(coroutine) && coroutine.frame < frame && now + 1e-6 >= coroutine.resumeAt
-					&& coroutine.owner.gameObject.activeSelf && !coroutine.owner.gameObject.destroyed)
+				if (coroutines.Contains(coroutine) && coroutine.frame < frame && now + 1e-6 >= coroutine.resumeAt && coroutine.owner.gameObject.activeSelf)
 				{
 					coroutines.Remove(coroutine);
 					Step(coroutine);
