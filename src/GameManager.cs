@@ -83,6 +83,8 @@ public class GameManager : MonoBehaviour
 
 		public static bool isRemoveAds = false;
 		private int i;
+		// The pending OnLateGamePause of the pause or mission board, which Resume and Back cancel.
+		private Coroutine latePause;
 		void Start ()
 		{
 			i = 0;
@@ -153,6 +155,7 @@ public class GameManager : MonoBehaviour
 				winTextPanel.SetActive(true);
 				winText.text = "CongRatulation. ! And... Thanks For Doing This";
 				StartCoroutine(lateLevelComplete(3));
+				flagLevelComplete = true;
 			}
 			
 		if(Preferences.Instance.Level==2 && Preferences.Instance.CarrerMode == 1)
@@ -167,6 +170,7 @@ public class GameManager : MonoBehaviour
 						winTextPanel.SetActive(true);
 						winText.text = "CongRatulation. ! You Have SucuccesFully Complete The Mission.";
 						StartCoroutine(lateLevelComplete(3));
+						flagLevelComplete = true;
 					}
 			}
 		}
@@ -259,7 +263,7 @@ public class GameManager : MonoBehaviour
 		gameObject.GetComponent<LevelManager>().enabled = true;
 		gameObject.GetComponent<LevelSelection>().enabled = true;
 		// Game Paused Effect
-		StartCoroutine(OnLateGamePause(2));
+		latePause = StartCoroutine(OnLateGamePause(2));
 	}
 	
 	public void BombPlace()
@@ -283,7 +287,8 @@ public class GameManager : MonoBehaviour
 		fireParticle3.SetActive(true);
 		fireParticle4.SetActive(true);
 		BlostPrefab.SetActive(true);
-		Destroy(newCar);
+		if(newCar != null)
+			Destroy(newCar.gameObject);
 		if(save)
 			StartCoroutine(lateLevelComplete(3));
 		else
@@ -294,7 +299,9 @@ public class GameManager : MonoBehaviour
 	public void Back()
 	{
 		missionBoard.SetActive(false);
+		StopCoroutine(latePause);
 		Time.timeScale=1;
+		AudioListener.pause=false;
 	}
 
 
@@ -302,7 +309,7 @@ public class GameManager : MonoBehaviour
 	{
 
 		pausedDial.SetActive(true);
-		StartCoroutine(OnLateGamePause(1));
+		latePause = StartCoroutine(OnLateGamePause(1));
 	}
 	
 	public void OnGameOver()
@@ -333,9 +340,9 @@ public class GameManager : MonoBehaviour
 	
 	public void OnGameResume()
 	{
-		// Cancels a pending OnLateGamePause so the game does not freeze again after resuming. It
-		// also cancels every other delay running on this object.
-		StopAllCoroutines();
+		// Cancels a pending OnLateGamePause so the game does not freeze again after resuming. Other
+		// delays, such as the bomb fuse, go on.
+		StopCoroutine(latePause);
 		pausedDial.SetActive(false);
 		Time.timeScale = 1;
 		AudioListener.pause = false;

@@ -45,7 +45,7 @@ public class PlayerControll : MonoBehaviour {
 
 
 
-		// Exact boundaries such as 45 or 135 degrees match no branch, so nothing moves there.
+		// Exact boundaries such as 45 or 135 degrees match no direction, so nothing moves there.
 		if(angle >-45 && angle <45 && forceJoy >  0.8f)
 		{
 			UpOperation();
@@ -61,6 +61,10 @@ public class PlayerControll : MonoBehaviour {
 		else if(angle < -135 && angle >-180 && forceJoy> 0.8f || angle> 135 && angle <= 180 && forceJoy > 0.8f)
 		{
 			DownOperation();
+		}
+		else
+		{
+			anim.SetBool("Walking", false);
 		}
 
 	}

@@ -69,11 +69,6 @@ public class RTBScene
 		yield return null;
 		states[(int)adType] = RequestState.Completed;
 		var success = adType == RequestedAdType.InterstitialAd ? onGetRTBInterstitialSuccess : onGetRTBRewardedVideoSuccess;
-		// Callers subscribe anew with each request, so each answer reaches its subscribers once.
-		if (adType == RequestedAdType.InterstitialAd)
-			onGetRTBInterstitialSuccess = null;
-		else
-			onGetRTBRewardedVideoSuccess = null;
 		success?.Invoke(adType, sceneIndex, new CAScene(sceneID), isFirstCall);
 	}
 }

@@ -145,9 +145,9 @@ namespace UnityEngine
 			return coroutine;
 		}
 
-		public void StopAllCoroutines()
+		public void StopCoroutine(Coroutine routine)
 		{
-			Engine.coroutines.RemoveAll(c => c.owner == this);
+			Engine.coroutines.Remove(routine);
 		}
 	}
 

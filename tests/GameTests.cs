@@ -134,8 +134,10 @@ public class GameTests
 		Assert.Equal(7, ConsoliAds.Instance.scenes[2].sceneID);
 		rtb.LoadAdNetworkFromAPI(2, 8, RequestedAdType.InterstitialAd, false, true);
 		rtb.LoadAdNetworkFromAPI(2, 9, RequestedAdType.RewardedVideo, false, true);
-		Assert.Equal(2, Count(Run("show"), "placement 2, InterstitialAd"));
+		string log = Run("show");
+		Assert.Equal(2, Count(log, "placement 2, InterstitialAd"));
 		Assert.Equal(9, ConsoliAds.Instance.scenes[2].sceneID);
+		Assert.Equal(4, Count(log, "OnFetchCompletedWithNewScene"));
 	}
 
 	[Fact]
@@ -163,9 +165,11 @@ public class GameTests
 		Game("stick 0 0.8", "wait 1");
 		var player = Program.Find<PlayerControll>().transform;
 		Assert.Equal(0f, player.position.magnitude);
-		Run("stick 0 1", "wait 1", "stick 0 0");
-		Assert.Equal(3.1f, player.position.z, 0.01f);
+		Run("stick 0 1", "wait 1");
 		Assert.True(player.GetComponent<Animator>().GetBool("Walking"));
+		Run("stick 0 0");
+		Assert.Equal(3.1f, player.position.z, 0.01f);
+		Assert.False(player.GetComponent<Animator>().GetBool("Walking"));
 		Run("stick 180 1", "wait 1", "stick 0 0");
 		Assert.Equal(1.55f, player.position.z, 0.01f);
 		Run("stick 90 1", "wait 1");
@@ -223,13 +227,15 @@ public class GameTests
 		Assert.True(AudioListener.pause);
 		Run("click Back", "click showStory");
 		Assert.Null(GameObject.Find("missionBoard"));
-		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal((1f, false), (Time.timeScale, AudioListener.pause));
 		Assert.NotNull(GameObject.Find("storyBoard1"));
 		Run("wait 4");
 		Assert.Null(GameObject.Find("storyBoard1"));
 		Preferences.Instance.Level = 5;
 		Run("click OnGameReplay", "wait 0.1");
 		Assert.NotNull(GameObject.Find("Level4"));
+		Run("click MissionButton", "click Back", "wait 2");
+		Assert.Equal((1f, false), (Time.timeScale, AudioListener.pause));
 	}
 
 	[Fact]
@@ -247,6 +253,8 @@ public class GameTests
 		Run("wait 3");
 		Assert.NotNull(GameObject.Find("LevelCompleteDial"));
 		Assert.Equal(2, Preferences.Instance.LevelUnlock);
+		Run("wait 2.1", "click OnGamePause", "click OnGameResume", "wait 2.1");
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	static GameObject[] Named(string name)
@@ -277,6 +285,8 @@ public class GameTests
 		Assert.Equal("CongRatulation. ! You Have SucuccesFully Complete The Mission.", Program.Find<UnityEngine.UI.Text>().text);
 		Run("wait 3");
 		Assert.NotNull(GameObject.Find("LevelCompleteDial"));
+		Run("wait 2.1", "click OnGamePause", "click OnGameResume", "wait 2.1");
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]
@@ -284,7 +294,7 @@ public class GameTests
 	{
 		Game("click OnNextLevel", "wait 0.1", "click OnNextLevel", "wait 0.1", "enter bomb", "click BombPlace");
 		Assert.Null(GameObject.Find("Bomb"));
-		string log = Run("click MissionButton", "wait 2", "click Back", "enter bomb", "click BombPlace", "enter save", "leave save", "leave bomb");
+		string log = Run("click MissionButton", "wait 2", "click Back", "enter bomb", "click BombPlace", "click OnGamePause", "click OnGameResume", "enter save", "leave save", "leave bomb");
 		Assert.Contains("In Bomb", log);
 		Assert.Null(GameObject.Find("BombInHand"));
 		Assert.Null(GameObject.Find("BombButton"));
@@ -293,8 +303,9 @@ public class GameTests
 		Assert.All(new[] { "Blost", "fireParticle1", "fireParticle2", "fireParticle3", "fireParticle4" }, name => Assert.NotNull(GameObject.Find(name)));
 		Run("wait 3");
 		Assert.NotNull(GameObject.Find("LevelCompleteDial"));
-		Run("click OnGameReplay", "wait 0.1", "enter bomb", "click BombPlace", "wait 10.1");
+		Run("click OnGameReplay", "wait 0.1", "touch carshoot", "click BombPlace", "wait 10.1");
 		Assert.NotNull(GameObject.Find("GameOverDial"));
+		Assert.Null(GameObject.Find("ShootCar"));
 		Assert.Null(GameObject.Find("LevelCompleteDial"));
 	}
 
