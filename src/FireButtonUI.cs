@@ -7,21 +7,20 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class FireButtonUI : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
 
-	//Player
-	GameObject player;
+	GameObject gameManager;
 
 	void Start ()
 	{
-		player = GameObject.Find("GameManager");
+		gameManager = GameObject.Find("GameManager");
 	}
 
 	public void OnPointerDown(PointerEventData data)
 	{
-		player.GetComponent<GameManager>().flagPlayerFire = true;
+		gameManager.GetComponent<GameManager>().flagPlayerFire = true;
 	}
 
 	public void OnPointerUp(PointerEventData data)
 	{
-		player.GetComponent<GameManager>().flagPlayerFire = false;
+		gameManager.GetComponent<GameManager>().flagPlayerFire = false;
 	}
 }

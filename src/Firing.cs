@@ -8,12 +8,11 @@ public class Firing : MonoBehaviour {
 	public float speed = 20.0f;
 	public float fireRate = 0.5f;
 
-	//Player
-	GameObject player;
+	GameObject gameManager;
 
 	void  Start ()
 	{
-		player = GameObject.Find("GameManager");
+		gameManager = GameObject.Find("GameManager");
 	}
 
 	void  Update ()
@@ -30,10 +29,10 @@ public class Firing : MonoBehaviour {
 				// bullet.
 				case FirePlayer.UserPlayer:
 				{
-					if(player.GetComponent<GameManager>().flagPlayerFire){
+					if(gameManager.GetComponent<GameManager>().flagPlayerFire){
 						GameObject obj = Instantiate(bullet,transform.position,transform.rotation) as GameObject;
 						obj.GetComponent<Rigidbody>().velocity = transform.TransformDirection(new Vector3(0,0,speed));
-						player.GetComponent<GameManager>().flagPlayerFire = false;}
+						gameManager.GetComponent<GameManager>().flagPlayerFire = false;}
 					break;
 				}
 				// Robber bullets travel along local -z. They fire on every tick with no input.
