@@ -82,12 +82,12 @@ public class GameManager : MonoBehaviour
 		public GameObject fireButton;
 
 		public static bool isRemoveAds = false;
-		private int i;
+		private int soldierCheckDelay;
 		// The pending OnLateGamePause of the pause or mission board, which Resume and Back cancel.
 		private Coroutine latePause;
 		void Start ()
 		{
-			i = 0;
+			soldierCheckDelay = 0;
 
 			// Level 1 hides all weapons. Level 2 adds the weapon button. Levels 3 and 4 carry the
 			// bomb in hand.
@@ -161,8 +161,8 @@ public class GameManager : MonoBehaviour
 		if(Preferences.Instance.Level==2 && Preferences.Instance.CarrerMode == 1)
 		{		
 			// The empty-soldier check is held off for the first 50 Update calls after Start.
-			if(i<50)
-				i++;
+			if(soldierCheckDelay<50)
+				soldierCheckDelay++;
 			else
 			{
 					if (soldier.Length <= 0  && !flagLevelComplete ) 
