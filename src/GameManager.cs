@@ -325,10 +325,9 @@ public class GameManager : MonoBehaviour
 		{
 			nxtBtn.SetActive(false);
 		}
-		int a = Preferences.Instance.LevelUnlock;
 		// Unlock advances only when clearing the highest unlocked level, up to 4. With LevelUnlock
 		// 2, clearing level 2 makes it 3. Replaying level 1 changes nothing.
-		if(Preferences.Instance.Level==a  && Preferences.Instance.Level < 4)
+		if(Preferences.Instance.Level==Preferences.Instance.LevelUnlock  && Preferences.Instance.Level < 4)
 		{
 			Preferences.Instance.LevelUnlock +=1;
 			
